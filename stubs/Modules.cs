@@ -1,4 +1,4 @@
-// Stand-in for the engine's UI, scene and TextMeshPro modules: the members the scripts call.
+// Stand-ins for the engine's UI, scene and TextMeshPro modules and the on-screen joystick asset.
 namespace UnityEngine.UI
 {
     public class Image : Component
@@ -11,7 +11,7 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        // One builder a build index, registered by the host.
+        // The host's builder for each build index.
         public static System.Action[] builders;
 
         public static void LoadScene(int buildIndex)
@@ -28,4 +28,9 @@ namespace TMPro
     {
         public string text;
     }
+}
+
+public class Joystick : UnityEngine.MonoBehaviour
+{
+    public float Horizontal, Vertical;
 }

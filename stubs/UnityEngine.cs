@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's UnityEngine namespace: the members the scripts call, and the scene
-// and frame loop that the host drives. No rendering, no physics solver, no editor.
+// Stand-in for the Unity engine's UnityEngine namespace: what the scripts call, and the scene and
+// frame loop that the host drives. No rendering, no physics, no editor.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,46 +31,31 @@ public struct Vector3
     public static Vector3 MoveTowards(Vector3 a, Vector3 b, float maxDelta)
     {
         float d = N.Vector3.Distance(a.n, b.n);
-        return d <= maxDelta ? b : From(a.n + (b.n - a.n) * (maxDelta / d));
+        return d <= maxDelta ? b : a + (b - a) * (maxDelta / d);
     }
 }
 
-public struct Vector2
+public record struct Vector2(float x, float y)
 {
-    public float x, y;
-    public Vector2(float x, float y) { this.x = x; this.y = y; }
     public Vector2 normalized => x == 0 && y == 0 ? this : Vector3.From(N.Vector3.Normalize(((Vector3)this).n));
     public static Vector2 MoveTowards(Vector2 a, Vector2 b, float maxDelta) => Vector3.MoveTowards(a, b, maxDelta);
     public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
     public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
 }
 
-public struct Quaternion
+public record struct Quaternion(N.Quaternion q)
 {
-    public N.Quaternion q;
-    public static Quaternion identity => new() { q = N.Quaternion.Identity };
-    static Quaternion Of(N.Quaternion q) => new() { q = q };
+    public static Quaternion identity => new(N.Quaternion.Identity);
     // About z, then x, then y.
-    public static Quaternion Euler(float x, float y, float z) => Of(N.Quaternion.CreateFromYawPitchRoll(y * Mathf.Deg2Rad, x * Mathf.Deg2Rad, z * Mathf.Deg2Rad));
-    public static Quaternion AngleAxis(float angle, Vector3 axis) => Of(N.Quaternion.CreateFromAxisAngle(N.Vector3.Normalize(axis.n), angle * Mathf.Deg2Rad));
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => Of(N.Quaternion.Slerp(a.q, b.q, Math.Clamp(t, 0, 1)));
-    public static Quaternion Inverse(Quaternion a) => Of(N.Quaternion.Inverse(a.q));
-    public static Quaternion operator *(Quaternion a, Quaternion b) => Of(a.q * b.q);
+    public static Quaternion Euler(float x, float y, float z) => new(N.Quaternion.CreateFromYawPitchRoll(y * Mathf.Deg2Rad, x * Mathf.Deg2Rad, z * Mathf.Deg2Rad));
+    public static Quaternion AngleAxis(float angle, Vector3 axis) => new(N.Quaternion.CreateFromAxisAngle(N.Vector3.Normalize(axis.n), angle * Mathf.Deg2Rad));
+    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => new(N.Quaternion.Slerp(a.q, b.q, Math.Clamp(t, 0, 1)));
+    public static Quaternion Inverse(Quaternion a) => new(N.Quaternion.Inverse(a.q));
+    public static Quaternion operator *(Quaternion a, Quaternion b) => new(a.q * b.q);
     public static Vector3 operator *(Quaternion a, Vector3 v) => Vector3.From(N.Vector3.Transform(v.n, a.q));
 
     // Local z along forward, local y as near up as it can be.
-    public static Quaternion LookRotation(Vector3 forward, Vector3 up)
-    {
-        var f = N.Vector3.Normalize(forward.n);
-        var r = N.Vector3.Cross(up.n, f);
-        if (r.Length() < 1e-6f)
-        {
-            return identity;
-        }
-        r = N.Vector3.Normalize(r);
-        var u = N.Vector3.Cross(f, r);
-        return Of(N.Quaternion.CreateFromRotationMatrix(new(r.X, r.Y, r.Z, 0, u.X, u.Y, u.Z, 0, f.X, f.Y, f.Z, 0, 0, 0, 0, 1)));
-    }
+    public static Quaternion LookRotation(Vector3 forward, Vector3 up) => N.Vector3.Cross(up.n, forward.n) == N.Vector3.Zero ? identity : new(N.Quaternion.CreateFromRotationMatrix(N.Matrix4x4.CreateWorld(default, -forward.n, up.n)));
 }
 
 public static class Mathf
@@ -86,29 +71,19 @@ public static class Random
     public static float Range(float min, float max) => min + (max - min) * System.Random.Shared.Next(16777217) / 16777216f;
 }
 
-public struct Color
-{
-    public float r, g, b, a;
-    public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-}
+public record struct Color(float r, float g, float b, float a);
 
 public static class ColorUtility
 {
-    // Reads "#RRGGBB" and "#RRGGBBAA".
     public static bool TryParseHtmlString(string text, out Color color)
     {
-        uint v = 0;
-        bool ok = text.Length is 7 or 9 && text[0] == '#' && uint.TryParse(text[1..], System.Globalization.NumberStyles.AllowHexSpecifier, null, out v);
-        v = text.Length == 7 ? v << 8 | 255 : v;
-        color = new((v >> 24) / 255f, (v >> 16 & 255) / 255f, (v >> 8 & 255) / 255f, (v & 255) / 255f);
-        return ok;
+        var c = text.Length is 7 or 9 && text[0] == '#' && text.Skip(1).All(Uri.IsHexDigit) ? Convert.FromHexString(text[1..]) : null;
+        color = c == null ? default : new(c[0] / 255f, c[1] / 255f, c[2] / 255f, c.Length > 3 ? c[3] / 255f : 1);
+        return c != null;
     }
 }
 
-public struct Bounds
-{
-    public Vector3 min, max;
-}
+public record struct Bounds(Vector3 min, Vector3 max);
 
 public static class Debug
 {
@@ -117,12 +92,9 @@ public static class Debug
 
 public static class Time
 {
-    public static float deltaTime = 0.02f;
-    public static int frameCount;
-    public static float time => frameCount * deltaTime;
+    public static float deltaTime = 0.02f, time;
 }
 
-// The host sets the axes, the mouse and the buttons pressed in the coming frame.
 public static class Input
 {
     public static Dictionary<string, float> axes = new();
@@ -143,25 +115,17 @@ public class Object
 {
     public string name;
 
-    // A copy in the scene with its children, each component a new one with the same fields.
+    // Copies a childless object, as the game's prefabs are, with each component field by field.
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         var copy = new GameObject(original.name) { tag = original.tag, activeSelf = original.activeSelf };
         copy.components.AddRange(original.components.Skip(1).Select(c => (Component)c.MemberwiseClone()));
         copy.components.ForEach(c => c.gameObject = copy);
         (copy.transform.position, copy.transform.rotation, copy.transform.localScale) = (position, rotation, original.transform.localScale);
-        foreach (var child in original.transform.children)
-        {
-            Instantiate(child.gameObject, position + rotation * child.localPosition, rotation * child.localRotation).transform.parent = copy.transform;
-        }
         return copy;
     }
 
-    public static void Destroy(GameObject obj)
-    {
-        Engine.objects.Remove(obj);
-        obj.transform.children.ForEach(child => Destroy(child.gameObject));
-    }
+    public static void Destroy(GameObject obj) => Engine.objects.Remove(obj);
 }
 
 public class GameObject : Object
@@ -171,7 +135,6 @@ public class GameObject : Object
     public Transform transform;
     internal List<Component> components = new();
 
-    // An asset (a prefab) is not in the scene: it gets no messages and is not found.
     public GameObject(string name, bool inScene = true)
     {
         this.name = name;
@@ -203,7 +166,7 @@ public class Component : Object
     public T GetComponent<T>() => gameObject.GetComponent<T>();
 }
 
-// Children keep their place relative to their parent; sizes are not inherited.
+// A child keeps its place relative to its parent; sizes are not passed on.
 public class Transform : Component
 {
     public Vector3 localPosition, localScale = new(1, 1, 1);
@@ -212,9 +175,10 @@ public class Transform : Component
     Transform up;
 
     public Transform parent { get => up; set => SetParent(value); }
-    public Transform root => up == null ? this : up.root;
+    public Transform root => up?.root ?? this;
     public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
+    public void Translate(Vector3 v, Space space) => position += v;
 
     public Vector3 position
     {
@@ -228,7 +192,7 @@ public class Transform : Component
         set => localRotation = up == null ? value : Quaternion.Inverse(up.rotation) * value;
     }
 
-    // Read back as the turn about z, the one axis this 2D game turns on, from 0 to 360.
+    // Read back as the turn about z, the one axis this 2D game turns on.
     public Vector3 eulerAngles
     {
         get => new(0, 0, (2 * Mathf.Rad2Deg * MathF.Atan2(rotation.q.Z, rotation.q.W) + 720) % 360);
@@ -243,8 +207,6 @@ public class Transform : Component
         newParent?.children.Add(this);
         (position, rotation) = (p, r);
     }
-
-    public void Translate(Vector3 v, Space space) => position += v;
 }
 
 public class MonoBehaviour : Component
@@ -253,16 +215,9 @@ public class MonoBehaviour : Component
     public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
 }
 
-public class WaitForSeconds
-{
-    public float seconds;
-    public WaitForSeconds(float seconds) { this.seconds = seconds; }
-}
+public record WaitForSeconds(float seconds);
 
-public class WaitForSecondsRealtime : WaitForSeconds
-{
-    public WaitForSecondsRealtime(float seconds) : base(seconds) { }
-}
+public record WaitForSecondsRealtime(float seconds) : WaitForSeconds(seconds);
 
 public class Rigidbody2D : Component { }
 
@@ -289,7 +244,8 @@ public class AudioSource : Component
 public class Collider2D : Component
 {
     public Vector2 size = new(1, 1);
-    public Bounds bounds => new() { min = transform.position - (Vector3)size * 0.5f, max = transform.position + (Vector3)size * 0.5f };
+    internal List<Collider2D> touching = new();
+    public Bounds bounds => new(transform.position - (Vector3)size * 0.5f, transform.position + (Vector3)size * 0.5f);
 }
 
 public class BoxCollider2D : Collider2D { }
@@ -299,26 +255,20 @@ public class Camera : Component
 {
     public float orthographicSize = 5;
     public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
-
-    public Vector3 ScreenToWorldPoint(Vector3 s)
-    {
-        float k = orthographicSize / 300;
-        return transform.position + new Vector3((s.x - 400) * k, (s.y - 300) * k, s.z);
-    }
+    public Vector3 ScreenToWorldPoint(Vector3 s) => transform.position + new Vector3(s.x - 400, s.y - 300, 0) * (orthographicSize / 300) + new Vector3(0, 0, s.z);
 }
 
-// The scene and the frame loop: Frame() runs one frame in the engine's order.
+// The scene, and the frame loop in the engine's order.
 public static class Engine
 {
     public static List<GameObject> objects = new();
     static List<(MonoBehaviour owner, IEnumerator routine, float at)> routines = new();
-    static HashSet<(Collider2D, Collider2D)> touching = new();
 
     public static void Frame(int count = 1)
     {
         for (int i = 0; i < count; i++)
         {
-            Time.frameCount++;
+            Time.time += Time.deltaTime;
             foreach (var b in Behaviours(false))
             {
                 b.started = true;
@@ -334,7 +284,7 @@ public static class Engine
         }
     }
 
-    // Runs the routine up to its next yield, then waits its seconds, a frame at least.
+    // Runs to the next yield, then waits its seconds, a frame at least.
     internal static void Resume(MonoBehaviour owner, IEnumerator routine)
     {
         if (routine.MoveNext())
@@ -355,28 +305,19 @@ public static class Engine
         }
     }
 
-    // Enter in the frame two boxes on different roots begin to overlap, Stay in each later one.
+    // Enter when two boxes on different roots begin to overlap, then Stay.
     static void Triggers()
     {
         var all = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider2D>()).ToList();
-        var now = new HashSet<(Collider2D, Collider2D)>();
         foreach (var a in all)
         {
-            foreach (var b in all.Skip(all.IndexOf(a) + 1))
+            Bounds p = a.bounds;
+            var now = all.Where(b => b.transform.root != a.transform.root && b.bounds is var q && p.min.x < q.max.x && q.min.x < p.max.x && p.min.y < q.max.y && q.min.y < p.max.y).ToList();
+            foreach (var b in now)
             {
-                Bounds p = a.bounds, q = b.bounds;
-                if (a.transform.root != b.transform.root && p.min.x < q.max.x && q.min.x < p.max.x && p.min.y < q.max.y && q.min.y < p.max.y)
-                {
-                    now.Add((a, b));
-                }
+                a.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Send(m, a.touching.Contains(b) ? "OnTriggerStay2D" : "OnTriggerEnter2D", b));
             }
+            a.touching = now;
         }
-        foreach (var (a, b) in now)
-        {
-            string message = touching.Contains((a, b)) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
-            a.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Send(m, message, b));
-            b.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Send(m, message, a));
-        }
-        touching = now;
     }
 }

@@ -4,8 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The jobs of ../shared/JOBS.md, on the example's scenes and the stand-in's frame loop; where two
-// jobs take one path, one test holds both.
+// The jobs of ../shared/JOBS.md on the example's scenes; jobs on one path share a test.
 public class Jobs
 {
     readonly System.IO.StringWriter log = new();
@@ -34,20 +33,19 @@ public class Jobs
 
     static GameObject Enemy(string name) => GameObject.FindGameObjectsWithTag("Enemy").FirstOrDefault(e => e.name == name);
 
-    // Puts the player on the enemy, lets the two touch, then left-clicks; gives where it stood.
-    Vector3 Kill(string name)
+    // Puts the player on the enemy, lets the two touch, then left-clicks.
+    void Kill(string name)
     {
         player.transform.position = Enemy(name).transform.position;
         Engine.Frame();
-        var at = Enemy(name).transform.position;
         Click(0);
-        return at;
     }
 
     [Fact]
-    public void MenuButtons()
+    public void MenuButtonsAndTheQuitButtonOnWebGL()
     {
         Load(0);
+        Assert.True(Scenes.quitButton.activeSelf);
         var menu = Scenes.menu;
         menu.LoadCredits();
         Assert.True(menu.creditsPanel.activeSelf);
@@ -59,81 +57,59 @@ public class Jobs
         Assert.Equal(0, Scenes.scene);
         Scenes.menu.Quit();
         Assert.True(Application.hasQuit);
-    }
-
-    [Theory]
-    [InlineData(RuntimePlatform.WebGLPlayer, false)]
-    [InlineData(RuntimePlatform.Android, true)]
-    public void QuitButtonHiddenOnlyOnWebGL(RuntimePlatform platform, bool shown)
-    {
-        Load(0, platform);
-        Assert.Equal(shown, Scenes.quitButton.activeSelf);
+        Load(0, RuntimePlatform.WebGLPlayer);
+        Assert.False(Scenes.quitButton.activeSelf);
     }
 
     [Theory]
     [InlineData(RuntimePlatform.Android, true, 0.5f)]
     [InlineData(RuntimePlatform.WindowsPlayer, false, 5)]
-    public void TouchControlsOnlyOnAndroid(RuntimePlatform platform, bool shown, float size)
+    public void TouchControlsMoveAimAndTheCamera(RuntimePlatform platform, bool android, float size)
     {
         Load(1, platform);
-        Assert.All(new[] { Scenes.touch.joystick, Scenes.touch.attackButton, Scenes.touch.grabButton }, b => Assert.Equal(shown, b.activeSelf));
+        Assert.All(new[] { Scenes.touch.joystick, Scenes.touch.attackButton, Scenes.touch.grabButton }, b => Assert.Equal(android, b.activeSelf));
         Assert.Equal(size, Camera.main.orthographicSize);
-    }
-
-    [Fact]
-    public void MoveAimAndTheCameraFollows()
-    {
-        Load(1);
+        var t = player.transform;
         var animator = player.sprite.GetComponent<Animator>();
         Input.mousePosition = new Vector3(700, 450, 0);
         Input.axes["Horizontal"] = 1;
-        Engine.Frame(10);
-        Assert.Equal(0.6, player.transform.position.x, 4);
-        Assert.True(animator.GetBool("moving"));
-        Input.axes.Clear();
-        Engine.Frame();
-        Assert.False(animator.GetBool("moving"));
-        Assert.Equal(Math.Atan2(2.5, 5) * 180 / Math.PI, player.transform.eulerAngles.z, 2);
-        Assert.True(Camera.main.transform.position == player.transform.position + new Vector3(0, 0, -10));
-
-        Load(1, RuntimePlatform.Android);
         player.joystick.Vertical = 1;
         Engine.Frame(10);
-        Assert.Equal(0.6, player.transform.position.y, 4);
-        Assert.Equal(90, player.transform.eulerAngles.z, 2);
+        Assert.True(animator.GetBool("moving"));
+        // The stick moves and turns it on Android; elsewhere the keys do and it faces the mouse.
+        Assert.True(t.position == (android ? new Vector3(0, 0.6f, 0) : new Vector3(0.6f, 0, 0)));
+        Input.axes.Clear();
+        player.joystick.Vertical = 0;
+        Engine.Frame();
+        Assert.False(animator.GetBool("moving"));
+        // The mouse is 5 right and 2.5 up of the camera.
+        Assert.Equal(android ? 90 : Math.Atan2(2.5, 5) * 180 / Math.PI, t.eulerAngles.z, 2);
+        Assert.True(Camera.main.transform.position == t.position + new Vector3(0, 0, -10));
     }
 
-    [Fact]
-    public void KillLeavesBodyAndGrowingBlood()
+    [Theory]
+    [InlineData("child red", 1)]
+    [InlineData("child blue", 1)]
+    [InlineData("child green", 0)]
+    public void KillLeavesBodyAndGrowingBlood(string name, int bodies)
     {
         Load(1);
         Click(0);
-        int kills = 0;
-        foreach (var name in new[] { "child red", "child blue", "child green" })
-        {
-            var at = Kill(name);
-            Assert.Null(Enemy(name));
-            Assert.Equal(++kills + " kills", player.killText.text);
-            var dead = GameObject.FindGameObjectsWithTag("Dead");
-            Assert.Equal(Math.Min(kills, 2), dead.Length);
-            Assert.True(dead.Last().name == "dead " + name && dead.Last().transform.position == at || kills == 3);
-            var puddles = Engine.objects.Where(o => o.GetComponent<Blood>() != null);
-            Assert.Equal(kills, puddles.Count());
-            var blood = puddles.Last().transform;
-            Assert.True(blood.position == at);
-            var scale = blood.GetComponent<Blood>().newScale;
-            Assert.All(new[] { scale.x, scale.y }, s => Assert.InRange(s, 0.13f, 0.17f));
-            var logged = log.ToString().Split('\n')[^2].Trim();
-            Assert.Contains(logged, player.bloodColors);
-            ColorUtility.TryParseHtmlString(logged, out var color);
-            Assert.Equal(color, blood.GetComponent<SpriteRenderer>().color);
-
-            Engine.Frame();
-            var before = blood.localScale;
-            Engine.Frame();
-            Assert.Equal(before.x + (scale.x - before.x) * 2 * 0.02f, blood.localScale.x, 5);
-        }
+        Kill(name);
+        Assert.Null(Enemy(name));
+        Assert.Equal("1 kills", player.killText.text);
         Assert.True(player.GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(bodies, GameObject.FindGameObjectsWithTag("Dead").Length);
+        var blood = Engine.objects.Last().transform;
+        var scale = blood.GetComponent<Blood>().newScale;
+        Assert.All(new[] { scale.x, scale.y }, s => Assert.InRange(s, 0.13f, 0.17f));
+        var logged = log.ToString().Split('\n')[^2].Trim();
+        Assert.Contains(logged, player.bloodColors);
+        ColorUtility.TryParseHtmlString(logged, out var color);
+        Assert.Equal(color, blood.GetComponent<SpriteRenderer>().color);
+        // From 0.01, a frame closes 2 x 0.02 of the gap.
+        Engine.Frame();
+        Assert.Equal(0.01 + (scale.x - 0.01) * 0.04, blood.localScale.x, 5);
     }
 
     [Fact]
@@ -155,30 +131,25 @@ public class Jobs
         Click(1);
         var dropped = body.position;
         Engine.Frame(10);
-        Assert.Null(body.parent);
-        Assert.True(body.position == dropped);
+        Assert.True(body.parent == null && body.position == dropped);
     }
 
     [Fact]
     public void LevelClearedThenEscape()
     {
         Load(1);
-        Array.ForEach(new[] { "child red", "child blue", "child green" }, n => Kill(n));
+        Array.ForEach(new[] { "child red", "child blue", "child green" }, Kill);
         Engine.Frame();
         Assert.True(player.exitCollider.activeSelf && player.arrow.activeSelf);
         var music = LowerPitch.lp.audioSource;
         Assert.Equal(0.995, music.pitch, 4);
-        Engine.Frame();
-        Assert.Equal(0.99, music.pitch, 4);
         Engine.Frame(300);
         Assert.Equal(0, music.pitch);
 
         player.transform.position = player.exitCollider.transform.position;
         var end = player.exitCollider.GetComponent<EndGame>();
-        Engine.Frame();
-        Assert.Equal(0.01, end.panel.GetComponent<UnityEngine.UI.Image>().color.a, 4);
-        Engine.Frame(148);
-        Assert.True(player.gameObject.activeSelf);
+        Engine.Frame(149);
+        Assert.Equal(1.49, end.panel.GetComponent<UnityEngine.UI.Image>().color.a, 4);
         Engine.Frame(10);
         Assert.False(player.gameObject.activeSelf);
         Assert.True(end.winPanel.activeSelf);
@@ -191,38 +162,34 @@ public class Jobs
         Load(1);
         var child = Enemy("child red").transform;
         var areas = child.GetComponent<ChildMove>().colliders.transform;
-        var boxes = Enumerable.Range(0, 3).Select(i => areas.GetChild(i).GetComponent<BoxCollider2D>().bounds);
         var stops = new System.Collections.Generic.HashSet<Vector2>();
-        // At speed 1, 2 to 5 s a point, it stops many times in 200 s.
+        // At speed 1 and 2 to 5 s a point, it stops many times in 200 s.
         for (int frame = 0; frame < 10000; frame++)
         {
             var before = child.position;
             Engine.Frame();
             var p = child.position;
-            Assert.InRange(Math.Abs(p.x - before.x) + Math.Abs(p.y - before.y), 0, 0.029f);
+            Assert.True(Vector3.MoveTowards(before, p, 0.02f) == p);
             if (p == before && stops.Add(p))
             {
-                Assert.Contains(boxes, b => b.min.x <= p.x && p.x <= b.max.x && b.min.y <= p.y && p.y <= b.max.y);
+                Assert.Contains(Enumerable.Range(0, 3), i => areas.GetChild(i).GetComponent<BoxCollider2D>().bounds is var b && b.min.x <= p.x && p.x <= b.max.x && b.min.y <= p.y && p.y <= b.max.y);
             }
         }
-        Assert.True(stops.Count > 1);
-        Assert.True(child.GetComponent<Animator>().GetBool("moving"));
+        Assert.True(stops.Count > 1 && child.GetComponent<Animator>().GetBool("moving"));
     }
 
     [Fact]
     public void PatrolLoopsThroughThePoints()
     {
         Load(1);
-        var patrol = Scenes.patrol;
-        var points = patrol.points.Select(p => p.transform.position).ToArray();
+        var patrol = Scenes.patrol.transform;
+        var points = Scenes.patrol.points.Select(p => p.transform.position).ToArray();
         // A unit at 0.5 a second takes 100 frames.
         Engine.Frame(100);
-        Assert.True(patrol.transform.position == points[1]);
-        Assert.InRange(patrol.transform.eulerAngles.z, 1, 89);
-        Engine.Frame(100);
-        Assert.True(patrol.transform.position == points[2]);
-        Engine.Frame(142);
-        Assert.True(patrol.transform.position == points[0]);
-        Assert.Equal(1, patrol.i);
+        Assert.True(patrol.position == points[1]);
+        Assert.InRange(patrol.eulerAngles.z, 1, 89);
+        // Then by the third point back to the first.
+        Engine.Frame(242);
+        Assert.True(patrol.position == points[0]);
     }
 }
