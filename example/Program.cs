@@ -76,7 +76,7 @@ static string Status()
     return $"player {At(p.transform)} {(p.sprite.GetComponent<Animator>().GetBool("moving") ? "moving" : "still")} | {p.killText.text}"
         + $" | {string.Join(", ", GameObject.FindGameObjectsWithTag("Enemy").Select(e => e.name + " " + At(e.transform)))}"
         + $" | bodies {GameObject.FindGameObjectsWithTag("Dead").Length} puddles {Engine.objects.Count(o => o.GetComponent<Blood>() != null)} carried {p.holdingBody}"
-        + $" | exit {Shown(p.exitCollider)} arrow {Shown(p.arrow)} touch {Shown(Scenes.touch.joystick)} | camera {At(cam.transform)} size {cam.orthographicSize}"
+        + $" | exit {At(p.exitCollider.transform)} {Shown(p.exitCollider)} arrow {Shown(p.arrow)} touch {Shown(Scenes.touch.joystick)} | camera {At(cam.transform)} size {cam.orthographicSize}"
         + $" | patrol {At(Scenes.patrol.transform)} | pitch {LowerPitch.lp.audioSource.pitch:F3}"
         + $" | fade {end.panel.GetComponent<Image>().color.a:F2} win {Shown(end.winPanel)} player {Shown(p.gameObject)}";
 }

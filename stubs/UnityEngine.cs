@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's UnityEngine namespace: what the scripts call, and the scene and
-// frame loop that the host drives. No rendering, no physics, no editor.
+// Stand-in for the Unity engine: what the scripts call, and the scene and frame loop the host
+// drives. No rendering, no physics, no editor.
 using System;
 using System.Collections;
 using System.Collections.Generic;

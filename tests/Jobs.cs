@@ -88,10 +88,10 @@ public class Jobs
     }
 
     [Theory]
-    [InlineData("child red", 1)]
-    [InlineData("child blue", 1)]
-    [InlineData("child green", 0)]
-    public void KillLeavesBodyAndGrowingBlood(string name, int bodies)
+    [InlineData("child red", "dead child red")]
+    [InlineData("child blue", "dead child blue")]
+    [InlineData("child green", null)]
+    public void KillLeavesBodyAndGrowingBlood(string name, string body)
     {
         Load(1);
         Click(0);
@@ -99,7 +99,7 @@ public class Jobs
         Assert.Null(Enemy(name));
         Assert.Equal("1 kills", player.killText.text);
         Assert.True(player.GetComponent<AudioSource>().isPlaying);
-        Assert.Equal(bodies, GameObject.FindGameObjectsWithTag("Dead").Length);
+        Assert.Equal(body, GameObject.FindGameObjectWithTag("Dead")?.name);
         var blood = Engine.objects.Last().transform;
         var scale = blood.GetComponent<Blood>().newScale;
         Assert.All(new[] { scale.x, scale.y }, s => Assert.InRange(s, 0.13f, 0.17f));
@@ -188,7 +188,6 @@ public class Jobs
         Engine.Frame(100);
         Assert.True(patrol.position == points[1]);
         Assert.InRange(patrol.eulerAngles.z, 1, 89);
-        // Then by the third point back to the first.
         Engine.Frame(242);
         Assert.True(patrol.position == points[0]);
     }
