@@ -1,4 +1,4 @@
-// The start, in the engine player's part: plays each typed line and prints what the screen shows.
+// The start: plays each typed line as the engine would and prints the screen.
 using System;
 using System.Linq;
 using TMPro;
@@ -40,13 +40,13 @@ while (!Application.hasQuit && Console.ReadLine() is string line)
                 (Input.mousePosition, frames) = (new Vector3(n[0], n[1], 0), 0);
                 break;
             case "click 1" when n[0] is 0 or 1:
-                Input.pressed[(int)n[0]] = true;
+                (Input.pressed[(int)n[0]], frames) = (true, 2);
                 break;
             case "wait 1":
                 frames = (int)n[0];
                 break;
             default:
-                Console.WriteLine("commands: LoadMain LoadGame LoadCredits DisableCredits Quit FadeOut, keys|touch H V N, mouse X Y, click B, wait N");
+                Console.WriteLine("commands: see README.md");
                 continue;
         }
         Engine.Frame(frames);

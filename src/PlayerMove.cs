@@ -25,6 +25,8 @@ public class PlayerMove : MonoBehaviour
     public TMP_Text killText;
     public int kills;
     public bool holdingBody;
+    // Clicks wait from Update for the next fixed step.
+    bool[] clicks = new bool[2], stepClicks = new bool[2];
     AudioSource audio;
     public Joystick joystick;
     // Start is called before the first frame update
@@ -45,12 +47,15 @@ public class PlayerMove : MonoBehaviour
 
     void FixedUpdate()
     {   
-        if (Input.GetMouseButtonDown(1) && holdingBody == true)
+        (stepClicks, clicks) = (clicks, new bool[2]);
+        if (stepClicks[1] && holdingBody == true)
         {
             // Dropping a body unparents the first child of dragPoint, which is where a grabbed
             // body is placed.
             dragPoint.transform.GetChild(0).SetParent(null);
             holdingBody = false;
+            // So this step grabs nothing.
+            stepClicks[1] = false;
         }
 
         // With no enemies left, this runs every fixed step. That keeps calling Activate, which
@@ -65,6 +70,8 @@ public class PlayerMove : MonoBehaviour
 
     void Update()
     {
+        clicks[0] |= Input.GetMouseButtonDown(0);
+        clicks[1] |= Input.GetMouseButtonDown(1);
         float x = Input.GetAxisRaw("Horizontal") * speed * Time.deltaTime;
         float y = Input.GetAxisRaw("Vertical") * speed * Time.deltaTime;
 
@@ -109,7 +116,7 @@ public class PlayerMove : MonoBehaviour
     {
         if (collision.gameObject.tag == "Enemy")
         {
-            if (Input.GetMouseButtonDown(0) && !holdingBody)
+            if (stepClicks[0] && !holdingBody)
             {
 
                 // Only names containing "red" or "blue" leave a body. Any other enemy still leaves
@@ -144,7 +151,7 @@ public class PlayerMove : MonoBehaviour
             }
         } else if (collision.gameObject.tag == "Dead")
         {
-            if (Input.GetMouseButtonDown(1) && !holdingBody)
+            if (stepClicks[1] && !holdingBody)
             {
                 // Parents the body to dragPoint so it follows the player. It also snaps to
                 // dragPoint and resets its rotation.

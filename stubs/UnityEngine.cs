@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: what the scripts call, and the scene and frame loop the host
-// drives. No rendering, no physics, no editor.
+// Stand-in for the Unity engine: what the scripts call, the scene and the frame loop. No rendering
+// or physics.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ public struct Vector3
     public static Vector3 operator *(Vector3 a, float d) => From(a.n * d);
     public static bool operator ==(Vector3 a, Vector3 b) => N.Vector3.Distance(a.n, b.n) < 1e-5f;
     public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-    public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => From(N.Vector3.Lerp(a.n, b.n, Math.Clamp(t, 0, 1)));
+    public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => From(N.Vector3.Lerp(a.n, b.n, t));
 
     public static Vector3 MoveTowards(Vector3 a, Vector3 b, float maxDelta)
     {
@@ -37,7 +37,7 @@ public struct Vector3
 
 public record struct Vector2(float x, float y)
 {
-    public Vector2 normalized => x == 0 && y == 0 ? this : Vector3.From(N.Vector3.Normalize(((Vector3)this).n));
+    public Vector2 normalized => Vector3.From(N.Vector3.Normalize(((Vector3)this).n));
     public static Vector2 MoveTowards(Vector2 a, Vector2 b, float maxDelta) => Vector3.MoveTowards(a, b, maxDelta);
     public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
     public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
@@ -46,16 +46,15 @@ public record struct Vector2(float x, float y)
 public record struct Quaternion(N.Quaternion q)
 {
     public static Quaternion identity => new(N.Quaternion.Identity);
-    // About z, then x, then y.
     public static Quaternion Euler(float x, float y, float z) => new(N.Quaternion.CreateFromYawPitchRoll(y * Mathf.Deg2Rad, x * Mathf.Deg2Rad, z * Mathf.Deg2Rad));
-    public static Quaternion AngleAxis(float angle, Vector3 axis) => new(N.Quaternion.CreateFromAxisAngle(N.Vector3.Normalize(axis.n), angle * Mathf.Deg2Rad));
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => new(N.Quaternion.Slerp(a.q, b.q, Math.Clamp(t, 0, 1)));
+    public static Quaternion AngleAxis(float angle, Vector3 axis) => new(N.Quaternion.CreateFromAxisAngle(axis.n, angle * Mathf.Deg2Rad));
+    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => new(N.Quaternion.Slerp(a.q, b.q, t));
     public static Quaternion Inverse(Quaternion a) => new(N.Quaternion.Inverse(a.q));
     public static Quaternion operator *(Quaternion a, Quaternion b) => new(a.q * b.q);
     public static Vector3 operator *(Quaternion a, Vector3 v) => Vector3.From(N.Vector3.Transform(v.n, a.q));
 
-    // Local z along forward, local y as near up as it can be.
-    public static Quaternion LookRotation(Vector3 forward, Vector3 up) => N.Vector3.Cross(up.n, forward.n) == N.Vector3.Zero ? identity : new(N.Quaternion.CreateFromRotationMatrix(N.Matrix4x4.CreateWorld(default, -forward.n, up.n)));
+    // Local z along forward, local y toward up.
+    public static Quaternion LookRotation(Vector3 forward, Vector3 up) => new(N.Quaternion.CreateFromRotationMatrix(N.Matrix4x4.CreateWorld(default, -forward.n, up.n)));
 }
 
 public static class Mathf
@@ -77,8 +76,8 @@ public static class ColorUtility
 {
     public static bool TryParseHtmlString(string text, out Color color)
     {
-        var c = text.Length is 7 or 9 && text[0] == '#' && text.Skip(1).All(Uri.IsHexDigit) ? Convert.FromHexString(text[1..]) : null;
-        color = c == null ? default : new(c[0] / 255f, c[1] / 255f, c[2] / 255f, c.Length > 3 ? c[3] / 255f : 1);
+        var c = text.Length == 7 && text[0] == '#' && text.Skip(1).All(Uri.IsHexDigit) ? Convert.FromHexString(text[1..]) : null;
+        color = c == null ? default : new(c[0] / 255f, c[1] / 255f, c[2] / 255f, 1);
         return c != null;
     }
 }
@@ -115,7 +114,7 @@ public class Object
 {
     public string name;
 
-    // Copies a childless object, as the game's prefabs are, with each component field by field.
+    // Copies a childless object, as the prefabs are, component by component.
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         var copy = new GameObject(original.name) { tag = original.tag, activeSelf = original.activeSelf };
@@ -166,7 +165,7 @@ public class Component : Object
     public T GetComponent<T>() => gameObject.GetComponent<T>();
 }
 
-// A child keeps its place relative to its parent; sizes are not passed on.
+// A child keeps its place and turn relative to its parent, not its size.
 public class Transform : Component
 {
     public Vector3 localPosition, localScale = new(1, 1, 1);
@@ -175,7 +174,6 @@ public class Transform : Component
     Transform up;
 
     public Transform parent { get => up; set => SetParent(value); }
-    public Transform root => up?.root ?? this;
     public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
     public void Translate(Vector3 v, Space space) => position += v;
@@ -192,7 +190,7 @@ public class Transform : Component
         set => localRotation = up == null ? value : Quaternion.Inverse(up.rotation) * value;
     }
 
-    // Read back as the turn about z, the one axis this 2D game turns on.
+    // Read back as the turn about z.
     public Vector3 eulerAngles
     {
         get => new(0, 0, (2 * Mathf.Rad2Deg * MathF.Atan2(rotation.q.Z, rotation.q.W) + 720) % 360);
@@ -262,6 +260,7 @@ public class Camera : Component
 public static class Engine
 {
     public static List<GameObject> objects = new();
+    static float fixedTime;
     static List<(MonoBehaviour owner, IEnumerator routine, float at)> routines = new();
 
     public static void Frame(int count = 1)
@@ -274,8 +273,12 @@ public static class Engine
                 b.started = true;
                 Send(b, "Start");
             }
-            Send("FixedUpdate");
-            Triggers();
+            // Fixed steps of 0.02 s, as many as are due.
+            for (fixedTime += Time.deltaTime; fixedTime >= 0.02f; fixedTime -= 0.02f)
+            {
+                Send("FixedUpdate");
+                Triggers();
+            }
             Send("Update");
             var due = routines.Where(c => Time.time + 1e-4f >= c.at).ToList();
             routines.RemoveAll(due.Contains);
@@ -305,14 +308,14 @@ public static class Engine
         }
     }
 
-    // Enter when two boxes on different roots begin to overlap, then Stay.
+    // Enter when two boxes begin to overlap, then Stay.
     static void Triggers()
     {
         var all = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider2D>()).ToList();
         foreach (var a in all)
         {
             Bounds p = a.bounds;
-            var now = all.Where(b => b.transform.root != a.transform.root && b.bounds is var q && p.min.x < q.max.x && q.min.x < p.max.x && p.min.y < q.max.y && q.min.y < p.max.y).ToList();
+            var now = all.Where(b => b != a && b.bounds is var q && p.min.x < q.max.x && q.min.x < p.max.x && p.min.y < q.max.y && q.min.y < p.max.y).ToList();
             foreach (var b in now)
             {
                 a.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Send(m, a.touching.Contains(b) ? "OnTriggerStay2D" : "OnTriggerEnter2D", b));

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The jobs of ../shared/JOBS.md on the example's scenes; jobs on one path share a test.
+// The jobs on the example's scenes; jobs on one path share a test.
 public class Jobs
 {
     readonly System.IO.StringWriter log = new();
@@ -14,7 +14,6 @@ public class Jobs
     {
         Console.SetOut(log);
         Input.axes.Clear();
-        Input.mousePosition = new Vector3(600, 300, 0);
         Scenes.Register();
     }
 
@@ -25,15 +24,18 @@ public class Jobs
         Engine.Frame();
     }
 
+    // At 100 fps: the click's frame has no fixed step, the next has.
     static void Click(int button)
     {
         Input.pressed[button] = true;
-        Engine.Frame();
+        Time.deltaTime = 0.01f;
+        Engine.Frame(2);
+        Time.deltaTime = 0.02f;
     }
 
     static GameObject Enemy(string name) => GameObject.FindGameObjectsWithTag("Enemy").FirstOrDefault(e => e.name == name);
 
-    // Puts the player on the enemy, lets the two touch, then left-clicks.
+    // Lets the two touch, then left-clicks.
     void Kill(string name)
     {
         player.transform.position = Enemy(name).transform.position;
@@ -76,7 +78,7 @@ public class Jobs
         player.joystick.Vertical = 1;
         Engine.Frame(10);
         Assert.True(animator.GetBool("moving"));
-        // The stick moves and turns it on Android; elsewhere the keys do and it faces the mouse.
+        // Android moves and turns with the stick; elsewhere keys move, the mouse turns.
         Assert.True(t.position == (android ? new Vector3(0, 0.6f, 0) : new Vector3(0.6f, 0, 0)));
         Input.axes.Clear();
         player.joystick.Vertical = 0;
@@ -163,7 +165,7 @@ public class Jobs
         var child = Enemy("child red").transform;
         var areas = child.GetComponent<ChildMove>().colliders.transform;
         var stops = new System.Collections.Generic.HashSet<Vector2>();
-        // At speed 1 and 2 to 5 s a point, it stops many times in 200 s.
+        // 200 s at 2 to 5 s a point: many stops.
         for (int frame = 0; frame < 10000; frame++)
         {
             var before = child.position;
