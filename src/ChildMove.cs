@@ -35,13 +35,12 @@ public class ChildMove : MonoBehaviour
         animator.SetBool("moving", true);
         // The int overload excludes the max, so the index is always a valid child. The colliders
         // object must have at least one child.
-        int test = Random.Range(0, colliders.transform.childCount);
-        GameObject x = colliders.transform.GetChild(test).gameObject;
-        Bounds bounds = x.GetComponent<BoxCollider2D>().bounds;
-        var randomPOs = new Vector3(Random.Range(bounds.min.x, bounds.max.x),
-                                    Random.Range(bounds.min.y, bounds.max.y),
-                                    Random.Range(bounds.min.z, bounds.max.z));
-        wayPoint = randomPOs;
+        int index = Random.Range(0, colliders.transform.childCount);
+        GameObject child = colliders.transform.GetChild(index).gameObject;
+        Bounds bounds = child.GetComponent<BoxCollider2D>().bounds;
+        wayPoint = new Vector3(Random.Range(bounds.min.x, bounds.max.x),
+                               Random.Range(bounds.min.y, bounds.max.y),
+                               Random.Range(bounds.min.z, bounds.max.z));
         // The int overload gives whole seconds from 2 to 5.
         yield return new WaitForSeconds(Random.Range(2, 6));
         StartCoroutine(SetNewDestination());
