@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -60,7 +59,7 @@ public class PlayerMove : MonoBehaviour
 
         // With no enemies left, this runs every fixed step. That keeps calling Activate, which
         // lowers the music pitch step by step.
-        if (Enumerable.Count(GameObject.FindGameObjectsWithTag("Enemy")) <= 0)
+        if (GameObject.FindGameObjectsWithTag("Enemy").Length == 0)
         {
             exitCollider.SetActive(true);
             arrow.SetActive(true);
