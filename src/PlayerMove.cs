@@ -46,7 +46,8 @@ public class PlayerMove : MonoBehaviour
 
     void FixedUpdate()
     {   
-        (stepClicks, clicks) = (clicks, new bool[2]);
+        (stepClicks, clicks) = (clicks, stepClicks);
+        System.Array.Clear(clicks);
         if (stepClicks[1] && holdingBody == true)
         {
             // Dropping a body unparents the first child of dragPoint, which is where a grabbed
